@@ -96,7 +96,7 @@ public static class Physics
         {
             Vector3 toCentre = sphere.transform.position - ray.origin;
             float along = Vector3.Dot(toCentre, ray.direction);
-            float offAxis = toCentre.magnitude * toCentre.magnitude - along * along;
+            float offAxis = Vector3.Dot(toCentre, toCentre) - along * along;
             if (toCentre.magnitude < sphere.radius || offAxis > sphere.radius * sphere.radius)
             {
                 continue;
