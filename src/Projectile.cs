@@ -168,6 +168,7 @@ public class Projectile : MonoBehaviour
     private System.Collections.IEnumerator CallDelete()
     {
         yield return new WaitForSeconds(lifetime);
+        if (isDead) { yield break; }
         // Lifetime expiry explodes the projectile whether or not it has hit anything.
         Explode();
     }

@@ -272,6 +272,8 @@ public class WeaponSystem : MonoBehaviour
         UI.UpdateAmmoUI(ammo);
         readyToFire = true;
         readyToFireAlt = true;
+        allowInvoke = true;
+        isReloading = false;
         // Cancels any pending ResetShot, ResetAltShot or FinishReload on this component.
         CancelInvoke();
     }

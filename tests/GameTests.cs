@@ -85,6 +85,14 @@ public class GameTests
         Assert.Equal(1, Played(s.am.sfxFire));
         s.weapon.Respawn();
         Assert.Equal(4, Icons());
+        // A respawn during a reload, then one within fireRate of a shot, blocks no later shot.
+        s.pc.isDead = false;
+        GameScene.Press(KeyCode.R, step);
+        s.weapon.Respawn();
+        GameScene.Press(KeyCode.Mouse0, step);
+        s.weapon.Respawn();
+        GameScene.Press(KeyCode.Mouse0, 1f);
+        Assert.Equal(4, Played(s.am.sfxFire));
     }
 
     [Fact]
