@@ -18,7 +18,7 @@ Say($"ammo {weapon.ammoCount.text}, icons {Icons()}, projectile towards {GameObj
 Say($"fire sound at volume {fireSound.volume}, pitch {fireSound.pitch:F2}; recoil {weapon.rb.velocity}");
 GameScene.Press(KeyCode.Mouse0, 3f);
 // Friction stops the recoil; the stand-in does not simulate it.
-weapon.rb.velocity = new Vector3(0, 0, 0);
+weapon.rb.velocity = Vector3.zero;
 Say($"clip emptied after {fireSound.timesPlayed} shots; automatic reload: gun {gun.playedState}, icons {Icons()}");
 GameScene.Run(weapon.reloadTime);
 Say($"after reloadTime: icons {Icons()}");

@@ -144,9 +144,9 @@ public class Projectile : MonoBehaviour
                             player.Damage((int)damage);
                         }
                     }
-                    rb.velocity = new Vector3(0, 0, 0);
+                    rb.velocity = Vector3.zero;
                     rb.useGravity = false;
-                    transform.localScale = new Vector3(0, 0, 0);
+                    transform.localScale = Vector3.zero;
                 }
                 return;
             }

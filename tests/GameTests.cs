@@ -232,7 +232,7 @@ public class GameTests
     {
         DialogueCommands.Run("move Slime true");
         GameScene.Run(1f);
-        Assert.Equal(new Vector3(0, 0, 0), s.slime.transform.position);
+        Assert.Equal(Vector3.zero, s.slime.transform.position);
         Assert.Equal("Skeleton", DialogueCommands.Run("load Skeleton"));
     }
 
