@@ -227,7 +227,6 @@ public class WeaponSystem : MonoBehaviour
         gunAnimator.Play("Reload");
         am.Play(am.sfxReload);
         Invoke("FinishReload", reloadTime);
-        GameManager gm = GameObject.Find("GameManager").GetComponent<GameManager>();
     }
 
     private void CheckForEnemyInRange()
